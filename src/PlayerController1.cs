@@ -261,6 +261,8 @@ public class PlayerController1 : MonoBehaviour {
 								Debug.Log("Enemy is SHot!");
 								KillEnemy(hitObject);
 							}
+							if(hitObject.collider.tag=="trainCollider" && Parameters.Constants.TrainSHotAllowed)
+								ReduceTrainHealth();
 						}
 					}
 					if(hitButton.collider.tag == "tunnel")

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+// Only the type of PlayerController1's unused ScoreScript field.
+public class ScoreEffect : MonoBehaviour {
+}
