@@ -22,7 +22,7 @@ namespace UnityEngine
 
 		// One frame: Start once, then Update, for enabled behaviours on active objects (also while
 		// timeScale is 0); then the coroutines whose wait is over; then what was destroyed goes, and a
-		// scene asked for is built in place of the last.
+		// scene asked for is built in place of the last and started.
 		public static void Frame (float seconds)
 		{
 			Time.deltaTime = seconds * Time.timeScale;

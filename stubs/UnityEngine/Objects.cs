@@ -99,11 +99,7 @@ namespace UnityEngine
 		public Collider collider => gameObject.collider;
 		public AudioSource audio => gameObject.GetComponent<AudioSource>();
 
-		public string tag
-		{
-			get { return gameObject.tag; }
-			set { gameObject.tag = value; }
-		}
+		public string tag => gameObject.tag;
 
 		public void SendMessage (string methodName)
 		{
