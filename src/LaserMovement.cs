@@ -12,13 +12,13 @@ public class LaserMovement : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
 	{
-		// The flag makes the move run once only, on the first frame, before the object is
-		// destroyed.
+		// The bolt flies forward every frame. The flag sets its end once, on the first frame: it is
+		// destroyed three seconds later.
+		transform.position = transform.position + transform.forward * speed * Time.deltaTime;
 		if(check)
 		{
 			check = false;
-			transform.position = transform.position + transform.forward * speed * Time.deltaTime;
-			Destroy(gameObject);
+			Destroy(gameObject, 3f);
 		}
 	}
 }

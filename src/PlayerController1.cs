@@ -92,7 +92,8 @@ public class PlayerController1 : MonoBehaviour {
 	// Update is called once per frame
 	void Update () 
 	{
-		// Escape toggles pause in both directions. The pause button's collider is left as it is
+		// Escape toggles pause in both directions, but resumes only from the pause layer, not from
+		// the briefing, game over or level end. The pause button's collider is left as it is
 		// here, unlike the on-screen pause and resume.
 		if( Input.GetKeyDown(KeyCode.Escape))
 		{
@@ -105,7 +106,7 @@ public class PlayerController1 : MonoBehaviour {
 				this.gameObject.GetComponent<MouseLooking> ().enabled = false;
 				Constants.State = Constants.Game_State.In_Pause;
 			} 
-			else if (!Parameters.GameInProgress) 
+			else if (!Parameters.GameInProgress && PauseLayer.activeSelf) 
 			{
 				Parameters.GameInProgress = true;
 				Time.timeScale = 1;

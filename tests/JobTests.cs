@@ -169,7 +169,7 @@ public class JobTests
 	public void BriefingHoldsTheLevelFrozenUntilCleared ()
 	{
 		Program.Start(1);
-		Play("tap Level1", "tap PauseButton", "wait 100");
+		Play("tap Level1", "tap PauseButton", "key Escape", "wait 100");
 		Assert.Equal(0, Time.timeScale);
 		Assert.True(Player.MissionBriefing.activeSelf && !Player.PauseLayer.activeSelf && !Player.arrowBoard.activeSelf);
 		Play("tap ClearInstructionButton");
@@ -269,7 +269,8 @@ public class JobTests
 		}
 		Assert.True(Player.GameOverLayer.activeSelf && health <= 0.2f && last > 0.2f);
 		Assert.Equal(0, Time.timeScale);
-		Play("wait 10");
+		Play("wait 10", "key Escape");
+		Assert.Equal(0, Time.timeScale);
 		Assert.Equal(health, bar.localScale.x);
 		Play("tap RetryButton");
 		Assert.Equal(7, Enemies.Length);
@@ -288,15 +289,16 @@ public class JobTests
 	}
 
 	[Fact]
-	public void EnemyLaserStepsTowardThePlayerOnceAndGoes ()
+	public void EnemyLaserFliesTowardThePlayerAndGoes ()
 	{
 		InLevel1();
 		Play("look 0 5", "tap Trigger");
 		LaserMovement laser = Object.FindObjectOfType<LaserMovement>();
 		Vector3 start = laser.transform.position;
-		Play("wait 0.1");
-		Assert.Equal(0.7, start.magnitude - laser.transform.position.magnitude, 3);
-		Assert.Null(Object.FindObjectOfType<LaserMovement>());
+		Play("wait 0.1", "wait 0.1");
+		Assert.Equal(1.4, start.magnitude - laser.transform.position.magnitude, 3);
+		Play("wait 3");
+		Assert.NotSame(laser, Object.FindObjectOfType<LaserMovement>());
 	}
 
 	[Fact]
