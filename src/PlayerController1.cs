@@ -351,7 +351,7 @@ public class PlayerController1 : MonoBehaviour {
 
 					// Zoom+ works only while scoped and below Level4. With a step of 10 and a
 					// floor of 15, the field of view is clamped at the last step.
-					if(hitButton.collider.tag == "Zoom+" && zoom && ((int)ZoomLevel) < 4 && shotAllowed && Parameters.GameInProgress)
+					if(hitButton.collider.tag == "Zoom+" && zoom && ZoomLevel < ScopeLevel.Level4 && shotAllowed && Parameters.GameInProgress)
 					{
 						float fov = Camera.main.fieldOfView;
 						fov -= AmountToZoom;
@@ -363,7 +363,7 @@ public class PlayerController1 : MonoBehaviour {
 					}
 					// Zoom- stops at Level1, so it never unscopes. Only the ZoomButton returns to
 					// Level0.
-					if(hitButton.collider.tag == "Zoom-" && zoom && ((int) ZoomLevel) > 1 && shotAllowed && Parameters.GameInProgress)
+					if(hitButton.collider.tag == "Zoom-" && zoom && ZoomLevel > ScopeLevel.Level1 && shotAllowed && Parameters.GameInProgress)
 					{
 						float fov = Camera.main.fieldOfView;
 						fov += AmountToZoom;
