@@ -173,14 +173,14 @@ public class PlayerController1 : MonoBehaviour {
 		if(reductionInHealth >= 0.2f)
 		{
 			reductionInHealth-= 0.1f;
-			GameObject trainHit = (GameObject)Instantiate(EngineHitDetonator,TrainEngine.transform.position, Quaternion.identity);
+			Instantiate(EngineHitDetonator,TrainEngine.transform.position, Quaternion.identity);
 			TrainHealthBar.transform.localScale = new Vector3(reductionInHealth,1f, 1f);
 			Debug.Log("Image scale: " + TrainHealthBar.transform.localScale.x);
 		}
 		if(reductionInHealth <= 0.2f)
 		{
 			Parameters.Constants.StopTrain = true;
-			GameObject trainDestroy = (GameObject)Instantiate(currentDetonator, TrainEngine.transform.position , Quaternion.identity);
+			Instantiate(currentDetonator, TrainEngine.transform.position , Quaternion.identity);
 			arrowBoard.SetActive(false);
 			AudioSource.PlayClipAtPoint(Blast,transform.position,0.1f);
 		}
@@ -249,7 +249,7 @@ public class PlayerController1 : MonoBehaviour {
 							Parameters.Constants.EnemyAlert = true;
 							Debug.Log("Enemies : " + Enemies.Length);
 						}
-						AudioSource clipPlayer = PlayClipAt (Shot, transform.position); // play clip, save AudioSource
+						PlayClipAt (Shot, transform.position); // play clip
 						x = Screen.width/2;
 						y = Screen.height/2;
 						rayObject=Camera.main.ScreenPointToRay(new Vector3(x,y,0));
@@ -337,8 +337,7 @@ public class PlayerController1 : MonoBehaviour {
 						else if(zoom)
 						{
 							Constants.Sensitivity = 12f;
-							float fov = Camera.main.fieldOfView;
-							fov = StandardFOV;
+							float fov = StandardFOV;
 							fov = Mathf.Clamp(fov, minFov, maxFov);
 							Camera.main.fieldOfView = fov;
 							ZoomLevel = ScopeLevel.Level0;
@@ -400,7 +399,7 @@ public class PlayerController1 : MonoBehaviour {
 		// toward EnemiesKilled.
 		if(!targetToShot.tag.Equals("deadEnemy"))
 		{
-			GameObject bloodEffect = (GameObject)Instantiate(EnemyBloodDetonator, hit.point, Quaternion.FromToRotation(Vector3.up,hit.normal)); 
+			Instantiate(EnemyBloodDetonator, hit.point, Quaternion.FromToRotation(Vector3.up,hit.normal)); 
 			targetToShot.animation.Play("Daying_on_back");
 			targetToShot.tag = "deadEnemy";
 			targetToShot.GetComponent<EnemyShooting>().enabled= false;
