@@ -43,8 +43,8 @@ public class PlayerController1 : MonoBehaviour {
 
 	float explosionLife = 2.0f;
 	float AmountToZoom = 10; 
-	float reductionInHealth = 0.8f;
-	float reductionInPlayerHealth = 0.8f;
+	float trainHealth = 0.8f;
+	float playerHealth = 0.8f;
 	
 	void Start () 
 	{
@@ -144,14 +144,14 @@ public class PlayerController1 : MonoBehaviour {
 		float reduceValue = Random.Range(0.0f,0.05f);
 		// Each hit takes a random 0 to 0.05 off the bar's x scale. Health starts at 0.8, and at or
 		// below 0.2 the game ends.
-		if(reductionInPlayerHealth >= 0.2f)
+		if(playerHealth >= 0.2f)
 		{
-			reductionInPlayerHealth-= reduceValue;
-			Debug.Log ("Reduction : " + reductionInPlayerHealth);
-			PlayerHealthBar.transform.localScale = new Vector3(reductionInPlayerHealth,1, 1f);
+			playerHealth-= reduceValue;
+			Debug.Log ("Reduction : " + playerHealth);
+			PlayerHealthBar.transform.localScale = new Vector3(playerHealth,1, 1f);
 			Debug.Log("Image scale: " + PlayerHealthBar.transform.localScale.x);
 		}
-		if(reductionInPlayerHealth <= 0.2f)
+		if(playerHealth <= 0.2f)
 		{
 			GameCheck();
 		}
@@ -170,14 +170,14 @@ public class PlayerController1 : MonoBehaviour {
 	{
 		// Each call takes 0.1 off the 0.8 start, so about six hits bring the bar to 0.2, which
 		// stops the train and plays the blast.
-		if(reductionInHealth >= 0.2f)
+		if(trainHealth >= 0.2f)
 		{
-			reductionInHealth-= 0.1f;
+			trainHealth-= 0.1f;
 			Instantiate(EngineHitDetonator,TrainEngine.transform.position, Quaternion.identity);
-			TrainHealthBar.transform.localScale = new Vector3(reductionInHealth,1f, 1f);
+			TrainHealthBar.transform.localScale = new Vector3(trainHealth,1f, 1f);
 			Debug.Log("Image scale: " + TrainHealthBar.transform.localScale.x);
 		}
-		if(reductionInHealth <= 0.2f)
+		if(trainHealth <= 0.2f)
 		{
 			Parameters.Constants.StopTrain = true;
 			Instantiate(currentDetonator, TrainEngine.transform.position , Quaternion.identity);
