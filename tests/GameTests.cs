@@ -7,13 +7,13 @@ using Xunit;
 // The scripts' statics, PlayerPrefs and Time.timeScale outlive a scene: one test at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each job of the plan as a player runs it, through the example's scenes and commands.
-public class JobTests
+// Each part of the game as a player runs it, through the example's scenes and commands.
+public class GameTests
 {
 	StringWriter screen = new StringWriter();
 
 	// Each test starts as a first launch.
-	public JobTests ()
+	public GameTests ()
 	{
 		PlayerPrefs.DeleteAll();
 		Constants.current_level_screen = 0;
